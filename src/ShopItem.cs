@@ -3,7 +3,7 @@ using UnityEngine;
 public class ShopItem : MonoBehaviour {
 
 	// Unlock this item if possible
-	public ShopListItem unlockableItem;
+	public ShopItem unlockableItem;
 
 	public bool available;
 	// the index in the shop list
