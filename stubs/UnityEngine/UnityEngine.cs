@@ -123,7 +123,7 @@ namespace UnityEngine
         {
             var coroutine = new Engine.Coroutine { owner = this, routine = routine };
             Engine.coroutines.Add(coroutine);
-            coroutine.Step();
+            coroutine.Resume();
         }
     }
 
@@ -267,7 +267,7 @@ namespace UnityEngine
             public IEnumerator routine;
             public float wait;
 
-            public void Step()
+            public void Resume()
             {
                 if (routine.MoveNext())
                 {
@@ -289,7 +289,7 @@ namespace UnityEngine
                 Time.unscaledDeltaTime = Step;
                 Time.deltaTime = Step * Time.timeScale;
                 objects.RemoveAll(g => g.destroyed);
-                var scripts = objects.ToList().SelectMany(g => g.components.OfType<MonoBehaviour>()).ToList();
+                var scripts = objects.SelectMany(g => g.components.OfType<MonoBehaviour>()).ToList();
                 foreach (MonoBehaviour script in scripts.Where(s => s.Live && !s.started))
                 {
                     script.started = true;
@@ -310,7 +310,7 @@ namespace UnityEngine
                     }
                     else if ((coroutine.wait -= Time.deltaTime) <= 0f)
                     {
-                        coroutine.Step();
+                        coroutine.Resume();
                     }
                 }
             }
