@@ -155,6 +155,7 @@ public class LuxAudioScript : MonoBehaviour
         loopSoundObject.name = "LoopSoundObject_" + postfix;
         loopSoundObject.GetComponent<AudioSource>().clip = sounds[clip.name];
         loopSoundObject.GetComponent<AudioSource>().loop = true;
+        loopSoundObject.GetComponent<AudioSource>().mute = isSoundMuted;
         loopSoundObject.GetComponent<AudioSource>().Play();
 
         // SortedList.Add throws on a duplicate key, so a postfix can't be started twice without a
@@ -194,11 +195,16 @@ public class LuxAudioScript : MonoBehaviour
 
     public void MuteSounds(bool flag)
     {
-        // Only the sources listed in this array are muted; child loop objects are created at
-        // runtime and are not in it.
+        // Child loop objects are created at runtime and are not in this array, so they are muted
+        // here and as they are created.
+        isSoundMuted = flag;
         foreach (var item in sources)
         {
             item.mute = flag;
+        }
+        foreach (var item in loopObjectsList.Values)
+        {
+            item.GetComponent<AudioSource>().mute = flag;
         }
     }
 

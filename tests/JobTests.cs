@@ -332,6 +332,7 @@ public class JobTests
 
         audio.MuteSounds(true);
         Assert.Equal("", Output(() => audio.PlaySound(wind)));
+        Assert.Equal("", Output(() => audio.PlayLoopSound(wind, 0f, "_muted")));
     }
 
     [Fact]
