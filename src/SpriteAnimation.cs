@@ -25,7 +25,7 @@ public class SpriteAnimation : MonoBehaviour
 		frames = mSpriteNames.Count;
 	}
 
-	void FixedUpdate()
+	void Update()
 	{
 		PerformAction ();
 	}
@@ -59,7 +59,7 @@ public class SpriteAnimation : MonoBehaviour
 	public void Play()
 	{
 		// Repeated Play calls do nothing until Stop runs. Stop deactivates the object, which also
-		// halts FixedUpdate.
+		// halts Update.
 		if (!mIsPressed) {
 			mIsPressed = true;
 			this.gameObject.SetActive (true);
