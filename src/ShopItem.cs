@@ -32,7 +32,7 @@ public class ShopItem : MonoBehaviour {
 		currentQuantity = PlayerPrefs.GetInt ("shopitem_" + itemIndex + "_quantity", 0);
 		// The item is buyable while 0 <= quantity < maxQuantity. With the default 9, a saved 9
 		// locks it.
-		available = currentQuantity >= 0 && currentQuantity < maxQuantity ? true : false;
+		available = currentQuantity >= 0 && currentQuantity < maxQuantity;
 
 		if (!available) {
 			Lock ();
