@@ -38,14 +38,14 @@ public class LightningEffect : Effect
                 taserActivated = true;
                 // The key "_" plus the object name lets each taser loop on its own source. It must
                 // be unique, since a second add with the same key throws.
-                LuxAudioScript.Instance.PlayLoopSound(soundEffect, 0, ("_" + gameObject.name));
+                LuxAudioScript.Instance.PlayLoopSound(soundEffect, 0, "_" + gameObject.name);
                 activeTaserScript.PlayAnimation();
             }
         }
         else if (!taserPressed && taserActivated)
         {
             taserActivated = false;
-            LuxAudioScript.Instance.StopLoopSound(("_" + gameObject.name));
+            LuxAudioScript.Instance.StopLoopSound("_" + gameObject.name);
             activeTaserScript.StopAnimation();
             // Releasing discards partial progress, so only a continuous press of currencyAddTime
             // earns.

@@ -34,7 +34,7 @@ public class LuxGameScript : MonoBehaviour
         // levels[i] is shown only if shop item i has a nonzero quantity.
         for (int i = 0; i < levels.Length; i++)
         {
-            if (PlayerPrefs.GetInt(("shopitem_" + i + "_quantity"), 0) != 0)
+            if (PlayerPrefs.GetInt("shopitem_" + i + "_quantity", 0) != 0)
             {
                 levels[i].SetActive(true);
             }
