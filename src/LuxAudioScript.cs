@@ -177,7 +177,7 @@ public class LuxAudioScript : MonoBehaviour
         {
             if (loopObjectsList.ContainsKey(postfix))
             {
-                Destroy(loopObjectsList[postfix].gameObject);
+                Destroy(loopObjectsList[postfix]);
                 loopObjectsList.Remove(postfix);
             }
         }

@@ -33,7 +33,6 @@ namespace UnityEngine
 
         public bool activeSelf { get; private set; } = true;
         public Transform transform { get; }
-        public GameObject gameObject => this;
 
         public GameObject()
         {
