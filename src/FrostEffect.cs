@@ -50,7 +50,7 @@ public class FrostEffect : Effect
         {
             posTween.enabled = true;
             LuxAudioScript.Instance.PlaySound(throwSound);
-            StartCoroutine(FrosenScreen());
+            StartCoroutine(FrozenScreen());
             // Taps are blocked until Restart, about 2 seconds later, so a new throw can't overlap
             // this sequence.
             buttonCollider.enabled = false;
@@ -61,7 +61,7 @@ public class FrostEffect : Effect
         }
     }
 
-    private IEnumerator FrosenScreen()
+    private IEnumerator FrozenScreen()
     {
         // These waits use scaled time, so a time boost shortens the whole sequence.
         yield return new WaitForSeconds(0.5f);
