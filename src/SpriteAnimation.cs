@@ -8,21 +8,21 @@ public class SpriteAnimation : MonoBehaviour
 	protected int mIndex = 0;
 	public Sprite[] sprites;
 	private int frames;
-	private bool mIsPressed = false;
+	private bool mIsPlaying = false;
 
 	[HideInInspector][SerializeField] protected int mFPS = 30;
 	[HideInInspector][SerializeField] protected string mPrefix = "";
 	[HideInInspector][SerializeField] protected bool mLoop = true;
 	[HideInInspector][SerializeField] protected bool mSnap = true;
 	protected bool mActive = true;
-	protected List<Sprite> mSpriteNames = new List<Sprite>();
+	protected List<Sprite> mSpriteList = new List<Sprite>();
 	public int framesPerSecond = 30;
 	public bool loop = true;
 
 	void Start()
 	{
 		RebuildSpriteList();
-		frames = mSpriteNames.Count;
+		frames = mSpriteList.Count;
 	}
 
 	void Update()
@@ -35,13 +35,13 @@ public class SpriteAnimation : MonoBehaviour
 		if (mSprite == null)
 			mSprite = GetComponent<UI2DSprite>();
 
-		mSpriteNames.Clear();
+		mSpriteList.Clear();
 
 		if (mSprite != null && sprites.Length > 0)
 		{
 			foreach (Sprite spr in sprites)
 			{
-				mSpriteNames.Add(spr);
+				mSpriteList.Add(spr);
 			}
 		}
 	}
@@ -50,9 +50,9 @@ public class SpriteAnimation : MonoBehaviour
 	{
 		mIndex = 0;
 
-		if (mSprite != null && mSpriteNames.Count > 0)
+		if (mSprite != null && mSpriteList.Count > 0)
 		{
-			mSprite.sprite2D = mSpriteNames[mIndex];
+			mSprite.sprite2D = mSpriteList[mIndex];
 		}
 	}
 
@@ -60,15 +60,15 @@ public class SpriteAnimation : MonoBehaviour
 	{
 		// Repeated Play calls do nothing until Stop runs. Stop deactivates the object, which also
 		// halts Update.
-		if (!mIsPressed) {
-			mIsPressed = true;
+		if (!mIsPlaying) {
+			mIsPlaying = true;
 			this.gameObject.SetActive (true);
 		}
 	}
 	public void Stop()
 	{
-		if (mIsPressed) {
-			mIsPressed = false;
+		if (mIsPlaying) {
+			mIsPlaying = false;
 			this.gameObject.SetActive (false);
 		}
 	}
@@ -76,7 +76,7 @@ public class SpriteAnimation : MonoBehaviour
 	{
 		// Advances only after Play and only with two or more frames, since a single frame has
 		// nothing to switch to.
-		if (mIsPressed && mSpriteNames.Count > 1 && framesPerSecond > 0f)
+		if (mIsPlaying && mSpriteList.Count > 1 && framesPerSecond > 0f)
 		{
 			// NGUI's RealTime ignores Time.timeScale, so the animation keeps its pace while the
 			// game is paused.
@@ -90,7 +90,7 @@ public class SpriteAnimation : MonoBehaviour
 				// per call.
 				mDelta = (rate > 0f) ? mDelta - rate : 0f;
 				
-				if (++mIndex >= mSpriteNames.Count)
+				if (++mIndex >= mSpriteList.Count)
 				{
 					if (loop) 
 					{
@@ -99,11 +99,11 @@ public class SpriteAnimation : MonoBehaviour
 					else
 					{
 						// A one-shot animation holds its last frame.
-						mIndex = mSpriteNames.Count - 1;
+						mIndex = mSpriteList.Count - 1;
 					}
 				}
 
-				mSprite.sprite2D = mSpriteNames[mIndex];
+				mSprite.sprite2D = mSpriteList[mIndex];
 			}
 		}
 	}
@@ -112,6 +112,6 @@ public class SpriteAnimation : MonoBehaviour
 		sprites = newSpriteList;
 		RebuildSpriteList();
 
-		mSprite.sprite2D = mSpriteNames[0];
+		mSprite.sprite2D = mSpriteList[0];
 	}
 }
