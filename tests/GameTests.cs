@@ -4,8 +4,8 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>Each job of the game played on the example's scene, as the program plays it.</summary>
-public class JobTests
+/// <summary>The game played on the example's scene, as the program plays it.</summary>
+public class GameTests
 {
     /// <summary>A scene loaded from known progress: the given currency and owned shop items.</summary>
     private static Scene NewScene(int currency = 0, params int[] owned)
